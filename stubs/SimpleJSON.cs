@@ -1,0 +1,75 @@
+// Replacement for the SimpleJSON library: only the members that src/ calls, with the parsing handed
+// to System.Text.Json. A key or index that is not there reads as an empty node.
+using System.Globalization;
+using System.Linq;
+using System.Text.Json;
+
+namespace SimpleJSON
+{
+    public static class JSON
+    {
+        public static JSONNode Parse(string aJSON)
+        {
+            return new JSONNode(JsonSerializer.Deserialize<JsonElement>(aJSON));
+        }
+    }
+
+    public class JSONNode
+    {
+        readonly JsonElement element;
+
+        public JSONNode(JsonElement element)
+        {
+            this.element = element;
+        }
+
+        public JSONNode this[string aKey]
+        {
+            get { return new JSONNode(element.ValueKind == JsonValueKind.Object && element.TryGetProperty(aKey, out JsonElement value) ? value : default); }
+        }
+
+        public JSONNode this[int aIndex]
+        {
+            get { return new JSONNode(aIndex >= 0 && aIndex < Count && element.ValueKind == JsonValueKind.Array ? element[aIndex] : default); }
+        }
+
+        public int Count
+        {
+            get
+            {
+                switch (element.ValueKind)
+                {
+                    case JsonValueKind.Array: return element.GetArrayLength();
+                    case JsonValueKind.Object: return element.EnumerateObject().Count();
+                    default: return 0;
+                }
+            }
+        }
+
+        string Value
+        {
+            get
+            {
+                switch (element.ValueKind)
+                {
+                    case JsonValueKind.String: return element.GetString();
+                    case JsonValueKind.Number: return element.GetRawText();
+                    default: return null;
+                }
+            }
+        }
+
+        double AsDouble
+        {
+            get { return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? d : 0d; }
+        }
+
+        public float AsFloat { get { return (float) AsDouble; } }
+        public int AsInt { get { return (int) AsDouble; } }
+
+        public static implicit operator string(JSONNode node)
+        {
+            return node.Value;
+        }
+    }
+}
