@@ -51,9 +51,9 @@ public class JobTests : IDisposable
         return waves;
     }
 
-    static string[] Spawned()
+    static GameObject[] Spawned()
     {
-        return GameObject.live.Where(g => g.name.EndsWith("(Clone)")).Select(g => g.name).ToArray();
+        return GameObject.live.Where(g => g.name.EndsWith("(Clone)")).ToArray();
     }
 
     // Wave data and spawning
@@ -84,10 +84,10 @@ public class JobTests : IDisposable
 
         Color_Change counters = GameObject.FindGameObjectWithTag("Shakey").GetComponent<Color_Change>();
         Assert.Equal((5f, 5f), (counters.maxEnemies, counters.curEnemies));
-        Assert.Equal(3, Spawned().Count(n => n == "Bat(Clone)"));
-        Assert.Equal(2, Spawned().Count(n => n == "Golem(Clone)"));
+        Assert.Equal(3, Spawned().Count(g => g.name == "Bat(Clone)"));
+        Assert.Equal(2, Spawned().Count(g => g.name == "Golem(Clone)"));
         Vector3[] spawners = waves.GetComponent<script_spawner>().spawners.Select(s => s.transform.position).ToArray();
-        Assert.All(GameObject.live.Where(g => g.name.EndsWith("(Clone)")), g => Assert.Contains(g.transform.position, spawners));
+        Assert.All(Spawned(), g => Assert.Contains(g.transform.position, spawners));
     }
 
     [Fact]
