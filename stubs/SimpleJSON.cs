@@ -30,7 +30,7 @@ namespace SimpleJSON
 
         public JSONNode this[int aIndex]
         {
-            get { return new JSONNode(aIndex >= 0 && aIndex < Count && element.ValueKind == JsonValueKind.Array ? element[aIndex] : default); }
+            get { return new JSONNode(element.ValueKind == JsonValueKind.Array && aIndex >= 0 && aIndex < element.GetArrayLength() ? element[aIndex] : default); }
         }
 
         public int Count
