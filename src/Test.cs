@@ -2,9 +2,9 @@ using UnityEngine;
 
 public class Test : StateMachineBehaviour {
     /// <summary>
-    /// The static fields are shared by every animator that uses this behaviour.
+    /// The static fields are shared by every animator that uses this behaviour; pos is kept per animator.
     /// </summary>
-    public static Vector3 pos;
+    public Vector3 pos;
     public static GameObject go=null;
     public GameObject anim;
     public static bool end;
