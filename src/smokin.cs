@@ -17,10 +17,10 @@ public class smokin : MonoBehaviour {
     void Update () {
         curTime += Time.deltaTime;
         // When smokePercent is 1 or more, the left side never exceeds a positive CD, so no smoke
-        // is emitted. Subtracting CD keeps the leftover time.
+        // is emitted. Subtracting the interval CD / (1-smokePercent) keeps the leftover time.
         if(curTime * (1-smokePercent) > CD)
         {
-            curTime -= CD;
+            curTime -= CD / (1-smokePercent);
             GameObject toInstantiate = Instantiate(smokePrefab) as GameObject;
             toInstantiate.transform.position = transform.position;
             toInstantiate.transform.SetParent(canv.transform);

@@ -215,6 +215,10 @@ public class JobTests : IDisposable
             Assert.InRange(key.dir.magnitude, 4.999f, 15.001f);
             Assert.Equal(new Vector3(1f, 1f, 1f), puff.transform.position);
         });
+
+        GameObject halfCanvas = new GameObject("Canvas");
+        Frames(6, 0.5f, Smoker(0.5f, halfCanvas));
+        Assert.Equal(2, GameObject.live.Count(g => g.transform.parent == halfCanvas.transform));
     }
 
     [Fact]
@@ -254,8 +258,11 @@ public class JobTests : IDisposable
         joint.transform.SetParent(stone.transform);
         joint.transform.position = new Vector3(3f, 0f, 4f);
         Test behaviour = new Test();
+        Animator other = new GameObject("Stone2").AddComponent<Animator>();
+        new GameObject("joint1").transform.SetParent(other.transform);
 
         behaviour.OnStateEnter(animator, new AnimatorStateInfo(), 0);
+        new Test().OnStateEnter(other, new AnimatorStateInfo(), 0);
         joint.transform.position = new Vector3(9f, 9f, 9f);
         behaviour.OnStateExit(animator, new AnimatorStateInfo(), 0);
 
