@@ -116,7 +116,7 @@ public class script_spawner : MonoBehaviour {
                         // Totals the enemy amounts of wave 0 only, for the Color_Change counters.
                         for(int i=0;i<levels[curLevel].waves[curWave].subWaves.Length;i++)
                             for (int j = 0; j < levels[curLevel].waves [curWave].subWaves [i].enemies.Length; j++)
-                                totEnemies += (float)levels[curLevel].waves [curWave].subWaves [i].enemies [j].amount;
+                                totEnemies += levels[curLevel].waves [curWave].subWaves [i].enemies [j].amount;
 
                             Music.GetComponent<Color_Change>().maxEnemies = totEnemies;
                             Music.GetComponent<Color_Change>().curEnemies = totEnemies;
