@@ -8,9 +8,9 @@ namespace SimpleJSON
 {
     public static class JSON
     {
-        public static JSONNode Parse(string aJSON)
+        public static JSONNode Parse(string json)
         {
-            return new JSONNode(JsonSerializer.Deserialize<JsonElement>(aJSON));
+            return new JSONNode(JsonSerializer.Deserialize<JsonElement>(json));
         }
     }
 
@@ -23,14 +23,14 @@ namespace SimpleJSON
             this.element = element;
         }
 
-        public JSONNode this[string aKey]
+        public JSONNode this[string key]
         {
-            get { return new JSONNode(element.ValueKind == JsonValueKind.Object && element.TryGetProperty(aKey, out JsonElement value) ? value : default); }
+            get { return new JSONNode(element.ValueKind == JsonValueKind.Object && element.TryGetProperty(key, out JsonElement value) ? value : default); }
         }
 
-        public JSONNode this[int aIndex]
+        public JSONNode this[int index]
         {
-            get { return new JSONNode(element.ValueKind == JsonValueKind.Array && aIndex >= 0 && aIndex < element.GetArrayLength() ? element[aIndex] : default); }
+            get { return new JSONNode(element.ValueKind == JsonValueKind.Array && index >= 0 && index < element.GetArrayLength() ? element[index] : default); }
         }
 
         public int Count
