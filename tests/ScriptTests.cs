@@ -4,10 +4,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job of the scripts, joined as the engine joins them, then the rules they rest on. The
+/// Each script joined to the others as the engine joins them, then the rules they rest on. The
 /// engine's stand-in keeps static state, so these run one at a time and each removes what it made.
 /// </summary>
-public class JobTests : IDisposable
+public class ScriptTests : IDisposable
 {
     public void Dispose()
     {
